@@ -178,6 +178,7 @@ public class UIController : MonoBehaviour
 
     public void next_level()
     {
+        Time.timeScale = 1f;
         // Level 6 returns to mission selection instead of advancing.
         if (GlobalVars.nivel == 6)
         {
