@@ -72,7 +72,6 @@ public static class Escena
         ui.DineroSuccessText = Nuevo<Text>("Dinero");
         ui.TiempoSuccessText = Nuevo<Text>("Tiempo");
         ui.timeBar = Nuevo<Text>("TimeBar");
-        ui.timeBar.color = Color.white;
         ui.audio_gameover = Nuevo<AudioSource>("GameOverSound");
 
         // Each vehicle carries its cameras, so they show only while it is active.
@@ -176,7 +175,7 @@ public static class Escena
         // The wheels turn about the axle that rotacion_reloj sets with y = -270.
         var arriba = ruedas.ruedaTD.transform.localRotation * new Vector3(0, 1, 0);
         return string.Format(Invariante, "time {0} {1} | menu {2} | camera {3} | wheel {4:0.0} | car steer {5:0.0} torque {6:0.0} gear {7} pitch {8:0.00}",
-            ui.timeBar.text, ui.timeBar.color.Equals(Color.red) ? "red" : "white", menu == "" ? "none" : menu,
+            ui.timeBar.text, ui.timeBar.color.Equals(Color.red) ? "red" : ui.timeBar.color.Equals(Color.white) ? "white" : "unset", menu == "" ? "none" : menu,
             camara == "" ? "none" : camara, Math.Atan2(arriba.x, arriba.y) * 180 / Math.PI,
             coche.FrontLeftWheel.steerAngle, coche.FrontLeftWheel.motorTorque, coche.CurrentGear, coche.GetComponent<AudioSource>().pitch);
     }
