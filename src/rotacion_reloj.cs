@@ -19,9 +19,9 @@ public class rotacion_reloj : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        x = gameObject.transform.localRotation.x;
-        y = gameObject.transform.localRotation.y - 270;
-        z = gameObject.transform.localRotation.z;
+        x = gameObject.transform.localRotation.eulerAngles.x;
+        y = gameObject.transform.localRotation.eulerAngles.y - 270;
+        z = gameObject.transform.localRotation.eulerAngles.z;
         puedeGirar = false;
         giroInverso = false;
     }

@@ -160,6 +160,14 @@ namespace UnityEngine
             return Axis(0, 1, 0, euler.y) * Axis(1, 0, 0, euler.x) * Axis(0, 0, 1, euler.z);
         }
 
+        /// <summary>The degrees, each from 0 to 360, that Euler turns back into this rotation.</summary>
+        public Vector3 eulerAngles => new Vector3(
+            Degrees(Math.Asin(Math.Max(-1, Math.Min(1, 2 * (w * x - y * z))))),
+            Degrees(Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y))),
+            Degrees(Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z))));
+
+        static float Degrees(double radians) { return (float)((radians * 180 / Math.PI + 360) % 360); }
+
         static Quaternion Axis(float x, float y, float z, float degrees)
         {
             float s = (float)Math.Sin(degrees * Math.PI / 360);

@@ -113,6 +113,14 @@ public class JuegoTests
         Assert.Contains("wheel -36.0 |", Orden("wait 0.2"));
         Orden("tap cancelGiro");
         Assert.Contains("wheel -36.0 |", Orden("wait 0.1"));
+
+        // Another holder, turned 30 degrees about x, turns the wheel on from 30 degrees.
+        Escena.Cargar(1, 60);
+        var otras = new GameObject("Ruedas2");
+        otras.transform.localRotation = Quaternion.Euler(new Vector3(30, 0, 0));
+        otras.AddComponent<rotacion_reloj>().ruedaTD = GameObject.all.Find(o => o.name == "ruedaTD");
+        Orden("tap girar");
+        Assert.Contains("wheel 66.0 |", Orden("wait 0.1"));
     }
 
     [Fact]
