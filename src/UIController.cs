@@ -27,6 +27,8 @@ public class UIController : MonoBehaviour
         // Cargamos el audio en awake para que no haya delay al cargar el mapa.
         sonido = GameObject.FindGameObjectWithTag("tiene_sonido").GetComponent<AudioSource>();
         player = GameObject.FindGameObjectWithTag("Player").GetComponent<AudioSource>();
+        // Reset before any Start, as CamerasController's Start reads it to pick its cameras.
+        camionActivado = false;
 
     }
 
@@ -37,7 +39,6 @@ public class UIController : MonoBehaviour
         contadorTrigger = 0;
         // Static fields survive scene loads, so they are reset here on every retry or new level.
         Terminado = false;
-        camionActivado = false;
         if (GlobalVars.sound)
         {
             player.Play();
