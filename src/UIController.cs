@@ -158,6 +158,7 @@ public class UIController : MonoBehaviour
         PauseMenu.SetActive(false);
         if (PlayerPrefs.GetInt("sound", 1) == 1) {
             player.Play();
+            sonido.Play();
         }
 
 
