@@ -32,7 +32,7 @@ public class AICar_Script : MonoBehaviour {
 		audioSource = GetComponent<AudioSource> ();
 
 		// A centre of mass 1.5 below the origin resists tipping in turns.
-		rigidBody.centerOfMass = new Vector3 (GetComponent<Rigidbody> ().centerOfMass.x, -1.5f, rigidBody.centerOfMass.z);
+		rigidBody.centerOfMass = new Vector3 (rigidBody.centerOfMass.x, -1.5f, rigidBody.centerOfMass.z);
 		// The substep setting applies to every WheelCollider on this Rigidbody: 10 substeps both
 		// below and above 5 m/s.
 		FrontLeftWheel.ConfigureVehicleSubsteps (5, 10, 10);
@@ -63,7 +63,7 @@ public class AICar_Script : MonoBehaviour {
 
         // Forces the speed to Velocitiy along the current motion. At rest the normalized vector is
         // zero, so the car stays still.
-        GetComponent<Rigidbody>().velocity = (Velocitiy * GetComponent<Rigidbody>().velocity.normalized);
+        rigidBody.velocity = Velocitiy * rigidBody.velocity.normalized;
 
     }
 
